@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class Food : MonoBehaviour {
+
+	public PetFood type;
+	public int stock;
+	public tk2dTextMesh counter;
+	public GameObject foodCan;
+	public Food source {get; private set;}
+
+	public bool Add (int quantity) {
+		bool clean = true;
+		stock += quantity;
+		// The cap to 99 changes only the local argument; stock itself is never clamped, and false
+		// is returned when quantity is 99 or more.
+		if(quantity >= 99) { quantity = 99; clean = false; }
+		GameManager.PrintData(counter, stock.ToString());
+
+		return clean;
+	}
+
+	public bool Remove (int quantity) {
+		bool clean = true;
+		stock -= quantity;
+		// Likewise, stock may go negative; false means the requested quantity was zero or less.
+		if(quantity <= 0) { quantity = 0; clean = false; }
+		GameManager.PrintData(counter, stock.ToString());
+
+		return clean;
+	}
+
+	public void SetSource (GameObject src) {
+		source = src.GetComponent<Food>();
+	}
+
+	public void SaveFood () {
+		// The save key is made from the food type name, so renaming an enum member orphans its
+		// saved stock.
+		SaveManagerScript.SaveManager.SetData("PetFood" + type.ToString(), stock);
+	}
+
+	public void LoadFood (int def) {
+		stock = (int)SaveManagerScript.SaveManager.GetData("PetFood" + type.ToString(), def);
+		GameManager.PrintData(counter, stock.ToString());
+	}
+}

@@ -251,14 +251,14 @@ public class CatBranch : MonoBehaviour {
 			newObject.collider.enabled = true;
 			
 			// Nests are prepared with Set and cats with Init.
-			if (newObject.type == ObjectType.Nest)
+			if (newObject.type == GridObjectType.Nest)
 				newObject.Set();
 			
-			else if (newObject.type == ObjectType.Cat)
+			else if (newObject.type == GridObjectType.Cat)
 				newObject.Init();
 			
 			switch (newObject.type) {
-			case ObjectType.Cat:
+			case GridObjectType.Cat:
 				CatManager cm = (CatManager)newObject;
 				cm.SetOverlay(CatOverlay.None);
 				// Branches entered from the right move their objects left, and branches entered
@@ -270,7 +270,7 @@ public class CatBranch : MonoBehaviour {
 					cm.nextState = CatState.MovingRight;
 				}
 				break;
-			case ObjectType.Nest:
+			case GridObjectType.Nest:
 				NestManager nm = (NestManager)newObject;
 				if (!fromLeft) {
 					nm.nextState = NestState.MovingLeft;

@@ -178,8 +178,8 @@ public class CatGame : MonoBehaviour {
 	private void Awake()
 	{
 		countdown.catGame = this;
-		cats = instantiator.Load (cats);
 		gameManager = GetComponent<GameManager>();
+		cats = instantiator.Load (cats);
 		scoreEvtManager = GetComponent<ScoreEventManager>();
 		
 		nextTicToken = System.DateTime.Now;
@@ -237,7 +237,7 @@ public class CatGame : MonoBehaviour {
 				if (currentSleepTimeout < Time.time){
 					List<CatManager> cats= new List<CatManager>();
 					foreach(GridObject go in objectInGrid){
-						if(go.type == GridObjectType.Standard && !movingObjects.Contains(go)){
+						if(go.type == GridObjectType.Cat && !movingObjects.Contains(go)){
 							CatManager neededCat = go.gameObject.GetComponent<CatManager>();
 							if (neededCat != null && !neededCat.isDog && neededCat.lover == null && neededCat.currentState != CatState.Sleeping && !neededCat.isStartingCat && !neededCat.isOnRoof){
 								cats.Add(neededCat);

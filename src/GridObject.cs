@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public abstract class GridObject : MonoBehaviour {
 
-    public ObjectType type;
+    public GridObjectType type;
     protected Vector3 lastPosition;
 
     //Cached values. Do not touch

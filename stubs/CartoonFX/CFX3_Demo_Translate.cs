@@ -1,0 +1,4 @@
+// Stand-in for the Cartoon FX demo script that moves an effect: only its enabled switch is used.
+using UnityEngine;
+
+public class CFX3_Demo_Translate : MonoBehaviour { }

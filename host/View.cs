@@ -42,7 +42,7 @@ public static class View
 		sb.AppendLine("tappable: " + string.Join(", ", shown.Where(go => FingerGestures.Pick(go) != null && go.GetComponent<GridObject>() == null
 			&& go.GetComponent<StoreItem>() == null && !Under<PopUp>(go)).Select(go => go.name)));
 
-		if (game.roof.objects.Count > 0 || game.objectInGrid.Count > 0)
+		if (gm.GetState() == GameState.Game || gm.GetState() == GameState.GameOver)
 		{
 			sb.AppendLine("roof:");
 			foreach (CatManager cat in game.roof.objects)

@@ -43,3 +43,17 @@ public abstract class GameTest : IDisposable
 			Directory.Delete(saveFolder, true);
 	}
 }
+
+/// <summary>Shortcuts to the game's objects, as a player finds them on screen.</summary>
+public static class Find
+{
+	/// <summary>The first object of a game branch, by slot.</summary>
+	public static GridObject First(CatBranch branch)
+	{
+		GridObject first = null;
+		foreach (GridObject obj in branch.objects)
+			if (first == null || obj.branchIndex < first.branchIndex)
+				first = obj;
+		return first;
+	}
+}

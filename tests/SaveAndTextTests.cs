@@ -18,7 +18,7 @@ public class SaveAndTextTests : GameTest
 		SaveManager.Save();
 		SaveManager.Load();
 
-		Assert.Equal(false, (bool)SaveManager.GetData("Sound", true));
+		Assert.False((bool)SaveManager.GetData("Sound", true));
 		Assert.Equal(7, (int)SaveManager.GetData("Level", 1));
 		Assert.Equal("today", (string)SaveManager.GetData("LastDate", "none"));
 		object[,] table = (object[,])SaveManager.GetData("RewardList", null);

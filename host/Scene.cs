@@ -51,7 +51,7 @@ public static class Scene
 		nest.actionsReward = 3;
 		nest.explosionCooldown = 5;
 		nest.explosionLoss = 3;
-		nest.countdown = Text("Countdown", nestPrefab.transform, 0, 40);
+		nest.countdown = Text("BombCountdown", nestPrefab.transform, 0, 40);
 		nest.touchedParticle = touched;
 		nest.destroyedParticle = destroyed;
 		nest.explosionParticle = explosion;

@@ -80,8 +80,9 @@ public class Commands
 			if (target == null)
 				return "no object named '" + name + "'";
 		}
-		FingerGestures.Tap(target);
-		string note = target != null && FingerGestures.Pick(target) == null ? name + " is not tappable: the tap lands on nothing\n" : string.Empty;
+		// A touch reaches only what is on screen.
+		string note = target != null && (!View.Visible(target) || FingerGestures.Pick(target) == null) ? name + " is not tappable here: the tap lands on nothing\n" : string.Empty;
+		FingerGestures.Tap(note == string.Empty ? target : null);
 		return note + Settle();
 	}
 
@@ -94,6 +95,8 @@ public class Commands
 		GameObject to = names[1] == "none" ? null : Find(names[1]);
 		if (from == null || (to == null && names[1] != "none"))
 			return "no object named '" + (from == null ? names[0] : names[1]) + "'";
+		if (!View.Visible(from) || (to != null && !View.Visible(to)))
+			return "not on screen: " + (!View.Visible(from) ? names[0] : names[1]);
 		Vector3 end = to != null ? to.transform.position : from.transform.position + new Vector3(0, -250, 0);
 		FingerGestures.Drag(from, from.transform.position, end, to);
 		return Settle();

@@ -335,9 +335,8 @@ public class CatBranch : MonoBehaviour {
 	}
 
 	public void Clean() {
-		// Up to four objects are taken from the front and reset. The count check keeps a partly
-		// empty branch from indexing past the end.
-		for (int i=0; i<4; i++) {
+		// Every object is taken from the front and reset, the five of a hand help row included.
+		while (objects.Count > 0) {
 			if (objects.Count > 0) {
 				GridObject go = objects[0];
 				objects.Remove(go);

@@ -109,10 +109,10 @@ public static class Scene
 
 		tk2dButton cardsButton = Button("CardsButton", menu, 125, -400, "Cards");
 		tk2dButton collectionButton = Button("CollectionButton", cardsButton.transform, 0, 100, "Collection");
-		GameObject collectionWarning = Sprite("CollectionWarning", collectionButton.transform, 30, 30);
+		GameObject collectionWarning = Sprite("CollectionWarning", cardsButton.transform, 30, 30);
 		collectionWarning.SetActive(false);
 		tk2dButton handHelpButton = Button("HandHelpButton", cardsButton.transform, 0, 200, "HandHelp");
-		GameObject helpWarning = Sprite("HelpWarning", handHelpButton.transform, 30, 30);
+		GameObject helpWarning = Sprite("HelpWarning", cardsButton.transform, -30, 30);
 		helpWarning.SetActive(false);
 		Menu(cardsButton, collectionButton, handHelpButton);
 
@@ -497,7 +497,8 @@ public static class Scene
 		foreach (tk2dButton item in items)
 		{
 			menu.items.Add(item.gameObject);
-			item.gameObject.SetActive(false);
+			item.renderer.enabled = false;
+			item.collider.enabled = false;
 		}
 	}
 

@@ -54,13 +54,20 @@ public class PopingMenu : MonoBehaviour {
 	/// Shows or hides the button itself; its items keep their own state.
 	/// </summary>
 	public void SetMainActive (bool val) {
-		renderer.enabled = val;
-		collider.enabled = val;
+		Show(gameObject, val);
 	}
 
+	/// <summary>
+	/// Shows or hides the items; an item switched off by the game stays off.
+	/// </summary>
 	public void SetChildActive (bool val) {
 		foreach(GameObject item in items)
-			item.SetActive(val);
+			Show(item, val);
+	}
+
+	void Show (GameObject target, bool val) {
+		target.renderer.enabled = val;
+		target.collider.enabled = val;
 	}
 
 	public void SetAllActive (bool val) {

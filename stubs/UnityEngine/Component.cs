@@ -202,7 +202,8 @@ namespace UnityEngine
 		public float duration = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		float playStart = float.NegativeInfinity;
+		bool playing;
+		float playEnd;
 
 		void Awake()
 		{
@@ -212,17 +213,18 @@ namespace UnityEngine
 
 		public bool isPlaying
 		{
-			get { return Time.time >= playStart && (loop || Time.time < playStart + duration); }
+			get { return playing && (loop || Time.time < playEnd); }
 		}
 
 		public void Play()
 		{
-			playStart = Time.time;
+			playing = true;
+			playEnd = Time.time + duration;
 		}
 
 		public void Stop(bool withChildren)
 		{
-			playStart = float.NegativeInfinity;
+			playing = false;
 		}
 	}
 

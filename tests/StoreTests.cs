@@ -86,7 +86,7 @@ public class StoreTests : GameTest
 		Assert.False(manager.tokens.activeSelf);
 		Assert.Equal(8, game.petFoodEnergyScript.stock);
 		Assert.Equal(3, game.petFoodScript.stock);
-		Assert.True(store.GetComponentsInChildren<StoreItem>().First(i => i.productID == "pokercats.vip_pack").isPurchased);
+		Assert.True(store.gameObject.GetComponentsInChildren<StoreItem>().First(i => i.productID == "pokercats.vip_pack").isPurchased);
 
 		Buy("FoodPack_basic", 0);
 		Assert.Equal(13, game.petFoodScript.stock);

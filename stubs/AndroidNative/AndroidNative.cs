@@ -117,13 +117,10 @@ public class AndroidDialog : EventDispatcher
 
 public class AndroidRateUsPopUp : AndroidDialog
 {
-	public string url;
-
 	/// <summary>The buttons answer RATED, REMIND and DECLINED, in that order.</summary>
 	public static AndroidRateUsPopUp Create(string title, string message, string url, string rate, string remind, string decline)
 	{
 		AndroidRateUsPopUp popUp = new AndroidRateUsPopUp();
-		popUp.url = url;
 		popUp.Open(title, message, rate, remind, decline);
 		return popUp;
 	}

@@ -3,10 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class FBResult
-{
-	public string Error;
-}
+public class FBResult { }
 
 public static class FB
 {
@@ -59,10 +56,7 @@ public static class FB
 
 		public void Login(string scope, Action<FBResult> callback)
 		{
-			FBResult result = new FBResult();
-			if (!loggedIn)
-				result.Error = "Not logged in";
-			callback(result);
+			callback(new FBResult());
 		}
 
 		public void AppRequest(string message, string title)

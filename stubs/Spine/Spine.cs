@@ -26,7 +26,6 @@ namespace Spine
 		/// <summary>How long a one-shot animation plays here, in seconds.</summary>
 		public const float Length = 0.5f;
 
-		public string name;
 		public bool loop;
 		internal float time;
 		internal bool ended;
@@ -70,7 +69,7 @@ namespace Spine
 				End(this, track);
 		}
 
-		public TrackEntry GetCurrent(int track)
+		TrackEntry GetCurrent(int track)
 		{
 			TrackEntry entry;
 			return tracks.TryGetValue(track, out entry) ? entry : null;
@@ -80,7 +79,6 @@ namespace Spine
 		public TrackEntry SetAnimation(int track, string name, bool loop)
 		{
 			TrackEntry entry = new TrackEntry();
-			entry.name = name;
 			entry.loop = loop;
 			return entry;
 		}

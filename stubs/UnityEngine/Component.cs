@@ -21,12 +21,6 @@ namespace UnityEngine
 			set { m_GameObject.name = value; }
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		public Collider collider { get { return m_GameObject.collider; } }
 		public Renderer renderer { get { return m_GameObject.renderer; } }
 		public ParticleSystem particleSystem { get { return m_GameObject.GetComponent<ParticleSystem>(); } }
@@ -39,16 +33,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			return m_GameObject.GetComponentInChildren<T>();
-		}
-
-		public T[] GetComponentsInChildren<T>()
-		{
-			return m_GameObject.GetComponentsInChildren<T>();
-		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			m_GameObject.SendMessage(methodName, value);
 		}
 	}
 
@@ -85,7 +69,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>World position is the parent's position plus the local one; parents' rotation and scale are not applied.</summary>
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Transform parentTransform;
 		internal List<Transform> children = new List<Transform>();
@@ -150,13 +134,6 @@ namespace UnityEngine
 				value.children.Add(this);
 		}
 
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		public Transform FindChild(string childName)
 		{
 			foreach (Transform child in children)
@@ -184,11 +161,6 @@ namespace UnityEngine
 		public void Rotate(float x, float y, float z)
 		{
 			eulerAngles = eulerAngles + new Vector3(x, y, z);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return children.ToArray().GetEnumerator();
 		}
 	}
 

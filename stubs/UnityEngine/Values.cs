@@ -14,8 +14,6 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y) : this(x, y, 0f) { }
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
@@ -120,18 +118,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
-
-		static Random()
-		{
-			Engine.OnReset += () => generator = new System.Random();
-		}
-
-		/// <summary>Seeds the generator, so a try or a test can be replayed.</summary>
-		public static int seed
-		{
-			set { generator = new System.Random(value); }
-		}
+		static readonly System.Random generator = new System.Random();
 
 		/// <summary>The maximum is excluded.</summary>
 		public static int Range(int min, int max)
@@ -160,7 +147,7 @@ namespace UnityEngine
 	/// <summary>Linear between keys, clamped at both ends.</summary>
 	public class AnimationCurve
 	{
-		public Keyframe[] keys;
+		readonly Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -13,6 +14,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Engine.Reset();
+		// The texts the tests read are the English ones, whatever the machine's language.
+		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 		saveFolder = Path.Combine(Path.GetTempPath(), "cat-card-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saveFolder);
 	}

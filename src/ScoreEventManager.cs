@@ -35,26 +35,25 @@ public class ScoreEventManager : MonoBehaviour {
 	/// Called after an awakening, a hatched nest or a scratch has been counted.
 	/// </summary>
 	public void ObjectEvent () {
-		if(awake != seenAwake) {
-			seenAwake = awake;
-			if(awake % eventStep == 0)
-				catGame.GainScore(eventBonus, catGame.gameManager.GetText("EvtAwake"));
-		}
-		if(nest != seenNest) {
-			seenNest = nest;
-			if(nest % eventStep == 0)
-				catGame.GainScore(eventBonus, catGame.gameManager.GetText("EvtNest"));
-		}
+		CountEvent(awake, ref seenAwake, "EvtAwake");
+		CountEvent(nest, ref seenNest, "EvtNest");
 	}
 
 	/// <summary>
 	/// Called after each scored hand, once its lover pair has been counted.
 	/// </summary>
 	public void HandEvent (int handType, int score) {
-		if(lovers != seenLovers) {
-			seenLovers = lovers;
-			if(lovers % eventStep == 0)
-				catGame.GainScore(eventBonus, catGame.gameManager.GetText("EvtLovers"));
+		CountEvent(lovers, ref seenLovers, "EvtLovers");
+	}
+
+	/// <summary>
+	/// A count that has grown since it was last seen gives the bonus when it reaches a multiple of eventStep.
+	/// </summary>
+	private void CountEvent (int count, ref int seen, string textKey) {
+		if(count != seen) {
+			seen = count;
+			if(count % eventStep == 0)
+				catGame.GainScore(eventBonus, catGame.gameManager.GetText(textKey));
 		}
 	}
 }

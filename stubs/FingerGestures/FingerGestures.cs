@@ -47,7 +47,7 @@ public static class FingerGestures
 
 	static Queue<System.Action> pending = new Queue<System.Action>();
 	static DragGesture drag;
-	static Vector2 dragTo;
+	static Vector2 dragFrom, dragTo;
 	static GameObject dragEnd;
 	static int dragFrame;
 
@@ -89,6 +89,7 @@ public static class FingerGestures
 			drag.StartSelection = Pick(from);
 			drag.StartTime = Time.time;
 			drag.Position = start;
+			dragFrom = start;
 			dragTo = end;
 			dragEnd = over;
 			dragFrame = -1;
@@ -115,11 +116,10 @@ public static class FingerGestures
 	static void DragStep()
 	{
 		dragFrame++;
-		Vector2 start = new Vector2(drag.Position.x - drag.TotalMove.x, drag.Position.y - drag.TotalMove.y);
 		float k = (float)dragFrame / DragFrames;
-		Vector2 next = new Vector2(start.x + (dragTo.x - start.x) * k, start.y + (dragTo.y - start.y) * k);
+		Vector2 next = new Vector2(dragFrom.x + (dragTo.x - dragFrom.x) * k, dragFrom.y + (dragTo.y - dragFrom.y) * k);
 		drag.DeltaMove = new Vector2(next.x - drag.Position.x, next.y - drag.Position.y);
-		drag.TotalMove = new Vector2(next.x - start.x, next.y - start.y);
+		drag.TotalMove = new Vector2(next.x - dragFrom.x, next.y - dragFrom.y);
 		drag.Position = next;
 		Send<DragRecognizer>("OnDrag", drag, false);
 		if (dragFrame >= DragFrames)

@@ -216,8 +216,11 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject go in Engine.SceneObjects)
-					if (go.activeInHierarchy && go.GetComponent<Camera>() != null)
-						return go.GetComponent<Camera>();
+				{
+					Camera camera = go.activeInHierarchy ? go.GetComponent<Camera>() : null;
+					if (camera != null)
+						return camera;
+				}
 				return null;
 			}
 		}

@@ -91,8 +91,6 @@ namespace UnityEngine
 		public static Color blue { get { return new Color(0f, 0f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f); } }
-
-		public override string ToString() { return "RGBA(" + r.ToString("0.##") + ", " + g.ToString("0.##") + ", " + b.ToString("0.##") + ", " + a.ToString("0.##") + ")"; }
 	}
 
 	public struct Rect

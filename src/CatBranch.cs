@@ -149,9 +149,8 @@ public class CatBranch : MonoBehaviour {
 		GridObject newObject = null;
 		int rndValue = Random.Range(0, 100);
 		// Random.Range with ints returns 0 to 99, so the curve value reads as a percentage. A
-		// curve value of 25 lets 26 of the 100 outcomes through. A second check caps how many
-		// special objects can be live at this level.
-		if (rndValue <= catGame.specialObjectAppearanceCurve.Evaluate(catGame.level) && catGame.specialObjects.Count < catGame.specialObjectLimitationCurve.Evaluate(catGame.level)) {
+		// second check caps how many special objects can be live at this level.
+		if (rndValue < catGame.specialObjectAppearanceCurve.Evaluate(catGame.level) && catGame.specialObjects.Count < catGame.specialObjectLimitationCurve.Evaluate(catGame.level)) {
 			List<string> sampleObjects = new List<string>();
 			
 			if (catGame.level >= catGame.nestAppearanceLevel)

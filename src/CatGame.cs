@@ -1153,11 +1153,11 @@ public class CatGame : MonoBehaviour {
 	
 		// Check Straight
 		for (int i = 0; i < 4; i ++) {
-			// A break in the run is forgiven only at the last step when the top cat is an Ace,
-			// which makes A-2-3-4-5 count. The high rank is then hand[3], so the wheel reports 5
-			// and is sorted as the weak straight (type 10).
+			// A break in the run is forgiven only at the last step when the top cat is an Ace
+			// and the run starts at Two, which makes A-2-3-4-5 count. The high rank is then
+			// hand[3], so the wheel reports 5 and is sorted as the weak straight (type 10).
 			if (((int)hand[i].rank) != ((int)(hand [i + 1].rank) - 1))  {
-				if (i == 3 && hand[4].rank == CatRank.Ace){
+				if (i == 3 && hand[4].rank == CatRank.Ace && hand[0].rank == CatRank.Two){
 					straight = true;
 					ret[1] = (int)hand[3].rank;
 				}
@@ -1169,14 +1169,14 @@ public class CatGame : MonoBehaviour {
 			}
 		}
 	
-		// A flush overwrites ret[1] with the top rank. This is why a straight flush led by an Ace
-		// (14) is scored as royal.
+		// A flush takes the top rank, unless the straight already gave it (5 for A-2-3-4-5).
 		for (int i = 0; i < 4; i++) {
 			if (hand [i].suit != hand [i + 1].suit)
 				break;
 			else if (i == 3) {
 				flush = true;
-				ret [1] = (int)hand [4].rank;
+				if (!straight)
+					ret [1] = (int)hand [4].rank;
 			}
 		}
 	

@@ -990,6 +990,7 @@ public class CatManager : GridObject
     {
         state.End -= OnAngryEnd;
         canFallInLove = true;
+        lover = null;
         InitFace();
         InitStatus();
     }
@@ -1164,10 +1165,9 @@ public class CatManager : GridObject
         //Make cats in love
         if (arovundObjs.Count > 0)
         {
-            // Random.Range with ints excludes the upper bound, so index runs 1..Count-1 and index
-            // - 1 runs 0..Count-2; with 3 candidates only the first two can be picked, and with a
-            // single candidate the range collapses to 1 and picks it.
-            int index = UnityEngine.Random.Range(1, arovundObjs.Count);
+            // Random.Range with ints excludes the upper bound, so index runs 1..Count and index
+            // - 1 picks any candidate.
+            int index = UnityEngine.Random.Range(1, arovundObjs.Count + 1);
             CatManager cat = (CatManager)arovundObjs[index - 1];
             lover = cat;
 
@@ -1428,9 +1428,9 @@ public class CatManager : GridObject
             if (currentState == CatState.Sleeping)
             {
                 int val = UnityEngine.Random.Range(0, 100);
-                // Range(0, 100) gives 0..99, so each point of energy adds about ten percent wake
+                // Range(0, 100) gives 0..99, so each point of energy adds ten percent wake
                 // chance; energy 10 or more always wakes.
-                if (val <= energy * 10)
+                if (val < energy * 10)
                 {
                     nextState = CatState.Awaking;
                 }
@@ -1449,10 +1449,9 @@ public class CatManager : GridObject
 
                 cGame.currentSleepTimeout = Time.time + cGame.sleepTimeout;
 
-                // Range(0, 100) is 0..99 and the test uses <=, so a chance value of 0 still
-                // scratches one time in a hundred.
+                // Range(0, 100) is 0..99, so the chance value reads as a percentage.
                 if (currentState == CatState.Angry && cGame.actions > 0 &&
-                    UnityEngine.Random.Range(0, 100) <= cGame.scratchPercentChances)
+                    UnityEngine.Random.Range(0, 100) < cGame.scratchPercentChances)
                 {
                     AudioController.Play("cat_angry");
                     Vector3 fxPosition = cGame.gameManager.mainAnchor.transform.position;

@@ -41,7 +41,7 @@ public class CatRoof : MonoBehaviour {
 	public void GenerateCat (Transform slot) {
 		// Takes the next cat from the shared deck queue; Dequeue throws if the queue is empty.
 		CatManager catTmp = catGame.queue.Dequeue();
-		catGame.deckCounter.text = catGame.queue.Count + " cats";
+		catGame.deckCounter.text = catGame.queue.Count + " " + catGame.gameManager.GetText ("CatTextPlr");
 		catGame.deckCounter.Commit();
         catGame.objectInGrid.Add(catTmp);
 		objects.Add(catTmp);

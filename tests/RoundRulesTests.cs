@@ -38,6 +38,8 @@ public class RoundRulesTests : GameTest
 	public void EveryHandIsRankedAndScoredByItsTypeAndHighRank()
 	{
 		Assert.Equal(14, Score((CatRank.Two, H), (CatRank.Five, D), (CatRank.Nine, S), (CatRank.Jack, L), (CatRank.Ace, H)));
+		Assert.Equal(14, Score((CatRank.Six, H), (CatRank.Seven, D), (CatRank.Eight, S), (CatRank.Nine, L), (CatRank.Ace, H)));
+		Assert.Equal(100 + 13, Score((CatRank.Six, H), (CatRank.Seven, H), (CatRank.Eight, H), (CatRank.Nine, H), (CatRank.Ace, H)));
 		Assert.Equal(20 + 9, Score((CatRank.Ten, H), (CatRank.Ten, S), (CatRank.Three, D), (CatRank.Seven, L), (CatRank.King, H)));
 		Assert.Equal(40 + 12, Score((CatRank.King, H), (CatRank.King, S), (CatRank.Three, D), (CatRank.Three, L), (CatRank.Seven, H)));
 		Assert.Equal(60 + 6, Score((CatRank.Seven, H), (CatRank.Seven, S), (CatRank.Seven, D), (CatRank.Two, L), (CatRank.King, H)));
@@ -48,6 +50,7 @@ public class RoundRulesTests : GameTest
 		Assert.Equal(150 + 12, Score((CatRank.Three, H), (CatRank.Three, S), (CatRank.King, D), (CatRank.King, L), (CatRank.King, H)));
 		Assert.Equal(250 + 8, Score((CatRank.Nine, H), (CatRank.Nine, S), (CatRank.Nine, D), (CatRank.Nine, L), (CatRank.Two, H)));
 		Assert.Equal(500 + 8, Score((CatRank.Five, D), (CatRank.Six, D), (CatRank.Seven, D), (CatRank.Eight, D), (CatRank.Nine, D)));
+		Assert.Equal(500 + 4, Score((CatRank.Ace, L), (CatRank.Two, L), (CatRank.Three, L), (CatRank.Four, L), (CatRank.Five, L)));
 		Assert.Equal(500 + 13, Score((CatRank.Ten, S), (CatRank.Jack, S), (CatRank.Queen, S), (CatRank.King, S), (CatRank.Ace, S)));
 	}
 

@@ -100,7 +100,7 @@ public class SpecialTests : GameTest
 	}
 
 	[Fact]
-	public void ALoverFallsInLoveAndItsPartnerLeftBehindTurnsAngry()
+	public void ALoverFallsInLoveAndItsPartnerLeftBehindTurnsAngryThenLeavesThePair()
 	{
 		PlayWith("Lover", 1, () => game.cats.ForEach(c => c.affection = 10));
 		Assert.Contains("in love", ClosePopUps());
@@ -116,6 +116,13 @@ public class SpecialTests : GameTest
 		Do("wait 2");
 		Assert.NotNull(GameObject.Find("BrokenLoveParticle(Clone)"));
 		Assert.Equal(CatState.Angry, partner.currentState);
+
+		// Calm by time, the partner left behind is out of the pair.
+		typeof(CatManager).GetField("angryDuration", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(partner, 1);
+		Do("tap " + Find.First(game.branches.First(b => b != partner.branch)).name, "wait 2");
+		Assert.Equal(CatState.Idle, partner.currentState);
+		Assert.Null(partner.lover);
+		Assert.DoesNotContain("_LOVE", partner.skeletonAnim.skeleton.attachments["YEUX"]);
 	}
 
 	[Fact]

@@ -179,7 +179,7 @@ public static class Scene
 		// COLLECTION
 		Parallaxer collectionScenery = Obj("CollectionScenery", null).AddComponent<Parallaxer>();
 		collectionScenery.distance = 1000;
-		GameObject collection = Obj("CollectionMenu", collectionScenery.transform);
+		GameObject collection = Obj("CollectionMenu", collectionScenery.transform, 0, 300);
 		CollectionMenu collectionMenu = collection.AddComponent<CollectionMenu>();
 		for (int i = 0; i < 13; i++)
 			collectionMenu.branches.Add(Branch("CollectionRow" + i, collection.transform, i, -2000, true));

@@ -11,12 +11,15 @@ public static class View
 	/// <summary>Half the screen, in world units (world and screen map one to one).</summary>
 	const float HalfWidth = 340f, HalfHeight = 500f;
 
+	/// <summary>Depth of the scenery, in world z: what is sent behind it is neither seen nor touched.</summary>
+	const float SceneryDepth = 100f;
+
 	public static bool Visible(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy)
 			return false;
 		Vector3 p = go.transform.position;
-		if (p.x < -HalfWidth || p.x > HalfWidth || p.y < -HalfHeight || p.y > HalfHeight)
+		if (p.x < -HalfWidth || p.x > HalfWidth || p.y < -HalfHeight || p.y > HalfHeight || p.z > SceneryDepth)
 			return false;
 		for (Transform t = go.transform; t != null; t = t.parent)
 			if (t.localScale.x == 0f)
@@ -107,6 +110,18 @@ public static class View
 			sb.AppendLine("gui: " + string.Join(" ", GUI.shown));
 		if (Handheld.indicatorShown)
 			sb.AppendLine("activity indicator shown");
+		// What the game asked of the services, as their stand-ins keep it.
+		foreach (string score in GooglePlayManager.instance.submitted)
+			sb.AppendLine("asked: leaderboard score " + score);
+		foreach (string board in GooglePlayManager.instance.boardsShown)
+			sb.AppendLine("asked: leaderboard shown " + board);
+		if (GoogleMobileAd.interstitialRequests > 0)
+			sb.AppendLine("asked: interstitial ad x" + GoogleMobileAd.interstitialRequests);
+		foreach (FB.IOSFacebook facebook in Engine.SceneObjects.Select(go => go.GetComponent<FB.IOSFacebook>()).Where(f => f != null))
+			foreach (string request in facebook.requests)
+				sb.AppendLine("asked: Facebook " + request);
+		foreach (string post in AndroidTwitterManager.instance.posts)
+			sb.AppendLine("asked: Twitter post " + post);
 		return sb.ToString().TrimEnd();
 	}
 

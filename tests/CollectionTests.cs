@@ -44,6 +44,7 @@ public class CollectionTests : GameTest
 		Assert.Contains("CollectionRow5:", Do("look"));
 		Do("scroll 1000");
 		Assert.Equal(collection.topY, collection.transform.localPosition.y, 1);
+		Assert.Contains("card: " + Shown(CatRank.Two, CatSuit.Heart).catName, Do("tap CatHeartTwo", "wait 1", "look"));
 		Do("scroll -3000");
 		Assert.Equal(collection.downY, collection.transform.localPosition.y, 1);
 	}

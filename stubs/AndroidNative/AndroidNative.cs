@@ -53,6 +53,7 @@ public class AndroidTwitterManager : SA_Singleton<AndroidTwitterManager>
 {
 	/// <summary>Only a test may authenticate.</summary>
 	internal bool authed;
+	/// <summary>What the game posted, for the host's view.</summary>
 	public List<string> posts = new List<string>();
 
 	public bool IsAuthed { get { return authed; } }
@@ -64,7 +65,7 @@ public class AndroidTwitterManager : SA_Singleton<AndroidTwitterManager>
 
 	public void AuthenticateUser()
 	{
-		dispatch(authed ? "authentication_succeeded" : "authentication_failed");
+		NativeCallbacks.Later(0.1f, () => dispatch(authed ? "authentication_succeeded" : "authentication_failed"));
 	}
 
 	public void PostWithAuthCheck(string status)

@@ -50,6 +50,7 @@ public static class FB
 	public class IOSFacebook : MonoBehaviour, IFacebook
 	{
 		internal bool loggedIn;
+		/// <summary>What the game asked, for the host's view.</summary>
 		public List<string> requests = new List<string>();
 
 		public bool IsLoggedIn { get { return loggedIn; } }

@@ -6,7 +6,6 @@ namespace UnionAssets.FLE
 {
 	public class CEvent
 	{
-		public string name;
 		public object data;
 		public object dispatcher;
 	}
@@ -38,7 +37,6 @@ namespace UnionAssets.FLE
 			if (!listeners.ContainsKey(eventName))
 				return;
 			CEvent e = new CEvent();
-			e.name = eventName;
 			e.data = data;
 			e.dispatcher = this;
 			foreach (Delegate listener in listeners[eventName].ToArray())

@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 
 namespace UnityEngine
@@ -40,8 +41,10 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Begins the loading of a scene; the scripts run in the invariant culture, the device's language reaches them only through Application.systemLanguage.</summary>
 		public static void BeginLoad()
 		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 			loading = true;
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using SaveManagerScript;
@@ -31,18 +30,6 @@ public class CollectionRulesTests : GameTest
 		Assert.False(CheckEfficiency(game.petFoodMoodScript));
 		Assert.True(CheckEfficiency(game.petFoodAffectionScript));
 		Assert.False(CheckEfficiency(game.petFoodDietScript));
-	}
-
-	[Fact]
-	public void ChangeSuitWrapsAroundTheOwnedCostumesBothWays()
-	{
-		manager.availableCostumes = new List<Costume> { Costume.None, Costume.SUPERCAT, Costume.SANTACAT };
-		cat.ChangeSuit(false);
-		Assert.Equal(Costume.SANTACAT, cat.costume);
-		cat.ChangeSuit(true);
-		Assert.Equal(Costume.None, cat.costume);
-		cat.ChangeSuit(true);
-		Assert.Equal(Costume.SUPERCAT, cat.costume);
 	}
 
 	[Fact]

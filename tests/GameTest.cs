@@ -14,8 +14,8 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Engine.Reset();
-		// The texts the tests read are the English ones, whatever the machine's language.
-		CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+		// The texts the tests read are the English ones, and the dates they write are the engine's, whatever the machine's language.
+		CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		saveFolder = Path.Combine(Path.GetTempPath(), "cat-card-test-" + Guid.NewGuid().ToString("N"));
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", saveFolder);
 	}

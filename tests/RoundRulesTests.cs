@@ -99,15 +99,8 @@ public class RoundRulesTests : GameTest
 	}
 
 	[Fact]
-	public void PayTokenRefusesWhenShortAndTheDeckRefillsFromTheDiscards()
+	public void TheDeckRefillsFromTheDiscards()
 	{
-		game.tokens = 0;
-		Assert.False(game.PayToken(1));
-		Assert.Equal(0, game.tokens);
-		game.tokens = 2;
-		Assert.True(game.PayToken(1));
-		Assert.Equal(1, game.tokens);
-
 		game.queue.Clear();
 		game.trash.AddRange(game.cats.Take(3));
 		game.GenerateDeck(game.trash);

@@ -48,6 +48,7 @@ public class RoundTests : GameTest
 		Assert.Equal(18, game.actions);
 
 		game.experience = game.scoreToReach - 1;
+		game.progressionCurve = new AnimationCurve(new Keyframe(0, 1000));
 		for (int i = 0; i < 3; i++)
 			Do("tap " + Find.First(game.branches[i]).name, "wait 2");
 		string look = Do("look");

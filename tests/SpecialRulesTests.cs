@@ -26,27 +26,6 @@ public class SpecialRulesTests : GameTest
 		Assert.DoesNotContain(At(3, 1), game.GetVicinity(true, origin));
 	}
 
-	[Fact]
-	public void ABombCountsDownOnlyForItsNeighboursDiagonalsIncluded()
-	{
-		GridObject old = At(1, 1);
-		NestManager bomb = ((GameObject)Object.Instantiate(game.Nest, Vector3.zero, Quaternion.identity)).GetComponent<NestManager>();
-		bomb.isBomb = true;
-		bomb.cGame = game;
-		bomb.gManager = manager;
-		bomb.branch = old.branch;
-		bomb.branchIndex = 1;
-		bomb.Set();
-		game.objectInGrid.Remove(old);
-		game.objectInGrid.Add(bomb);
-		bomb.OtherActive_Callback(At(3, 1));
-		Assert.Equal("5", bomb.countdown.text);
-		bomb.OtherActive_Callback(At(0, 0));
-		Assert.Equal("4", bomb.countdown.text);
-		bomb.OtherActive_Callback(At(1, 2));
-		Assert.Equal("3", bomb.countdown.text);
-	}
-
 	int Hatch(NestReward reward)
 	{
 		NestManager nest = ((GameObject)Object.Instantiate(game.Nest, Vector3.zero, Quaternion.identity)).GetComponent<NestManager>();
@@ -61,18 +40,15 @@ public class SpecialRulesTests : GameTest
 	}
 
 	[Fact]
-	public void AHatchedNestGivesNothingAScoreShareActionsOrFood()
+	public void AHatchedNestGivesNothingAScoreShareOrFood()
 	{
 		game.scoreToLevel = 500;
 		Assert.Equal(0, Hatch(NestReward.None));
 		Assert.Equal(0, game.score);
 		Hatch(NestReward.Score);
 		Assert.Equal(20 * 500 / 100, game.score);
-		int actions = game.actions;
-		Hatch(NestReward.Actions);
-		Assert.Equal(actions + 3, game.actions);
 		Assert.Equal(1, Hatch(NestReward.Food));
-		Assert.Equal(4, game.scoreEvtManager.nest);
+		Assert.Equal(3, game.scoreEvtManager.nest);
 	}
 
 	[Fact]

@@ -71,6 +71,8 @@ public class SpecialTests : GameTest
 		Assert.Contains("A bomb counts down", ClosePopUps());
 		NestManager bomb = (NestManager)game.specialObjects[0];
 		List<GridObject> neighbours = game.GetVicinity(false, bomb);
+		CatBranch far = game.branches.First(b => System.Math.Abs(game.branches.IndexOf(b) - game.branches.IndexOf(bomb.branch)) > 1);
+		Assert.Contains("bomb, countdown 5", Do("tap " + Find.First(far).name, "wait 2", "look"));
 		Assert.Contains("bomb, countdown 4", Do("tap " + neighbours[0].name, "wait 2", "look"));
 		bomb.explosionCooldown = 1;
 		int actions = game.actions;

@@ -32,4 +32,15 @@ public class StartTests : GameTest
 		Assert.Contains("LevelText: 4", look);
 		Assert.Contains("food: basic 3, energy 2", look);
 	}
+
+	[Fact]
+	public void GetTextReadsTheTableInTheDevicesLanguageAndSaysErrorForAnUnknownKey()
+	{
+		StartGame();
+		CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+		Assert.Equal("chats", manager.GetText("CatTextPlr"));
+		CultureInfo.CurrentUICulture = new CultureInfo("en-GB");
+		Assert.Equal("cats", manager.GetText("CatTextPlr"));
+		Assert.Equal("Error", manager.GetText("Missing"));
+	}
 }

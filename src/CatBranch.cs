@@ -181,6 +181,9 @@ public class CatBranch : MonoBehaviour {
 			// The integer overload excludes the upper bound, so the pick is always a valid index
 			// when the list is not empty.
 			int rndObject = Random.Range(0, sampleObjects.Count);
+			// Dog, lover and angry draw from the queue too, so it is rebuilt from the trash first.
+			if (catGame.queue.Count == 0)
+				catGame.GenerateDeck(catGame.trash);
 			foreach (string obj in sampleObjects) {
 				if (obj == sampleObjects[rndObject]) {
 					switch (sampleObjects[rndObject]) {

@@ -696,7 +696,7 @@ public class CatGame : MonoBehaviour {
 					GainReward(5, 1);
 				else {
 					temp = new List<int>();
-					temp.Add(24); temp.Add(55); temp.Add(60); temp.Add(65); temp.Add(70); temp.Add(75);
+					temp.Add(25); temp.Add(55); temp.Add(60); temp.Add(65); temp.Add(70); temp.Add(75);
 					if (temp.Contains(level)) 
 						GainReward(5, 2);
 					else {

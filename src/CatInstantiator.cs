@@ -41,8 +41,8 @@ public class CatInstantiator : MonoBehaviour
     //***************************************************
     public List<CatManager> Load(List<CatManager> list) 
     {
-        // The pool is filled on every call and never cleared, so a second Load appends another 52
-        // entries and names can repeat.
+        // The pool is refilled on every call, so a second Load starts again from the 52 names.
+        nameList.Clear();
         for (int i = 0; i < 52; i++)
         {
             nameList.Add(catGame.gameManager.GetText("CatName_" + i));

@@ -96,7 +96,7 @@ public class Feedback : MonoBehaviour {
 		if(goToRight)
 			decal -= 1000;
 		else
-			decal += 100;
+			decal += 1000;
 		
 		transform.Translate(decal, 0, 0);
 		// decal is read back in EnterComplete to choose the exit side: a positive value leaves
@@ -130,8 +130,7 @@ public class Feedback : MonoBehaviour {
 	}
 
 	private void EffectCompleteInstant () {
-		// This removes only the component; the GameObject stays in the scene.
-		Destroy(this);
+		Destroy(gameObject);
 	}
 
 	private IEnumerator Reset (float waitTime) {

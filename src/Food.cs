@@ -11,9 +11,8 @@ public class Food : MonoBehaviour {
 	public bool Add (int quantity) {
 		bool clean = true;
 		stock += quantity;
-		// The cap to 99 changes only the local argument; stock itself is never clamped, and false
-		// is returned when quantity is 99 or more.
-		if(quantity >= 99) { quantity = 99; clean = false; }
+		// Stock is capped at 99, and false is returned when it reaches the cap.
+		if(stock >= 99) { stock = 99; clean = false; }
 		GameManager.PrintData(counter, stock.ToString());
 
 		return clean;
@@ -22,7 +21,7 @@ public class Food : MonoBehaviour {
 	public bool Remove (int quantity) {
 		bool clean = true;
 		stock -= quantity;
-		// Likewise, stock may go negative; false means the requested quantity was zero or less.
+		// Stock may go negative here; false means the requested quantity was zero or less.
 		if(quantity <= 0) { quantity = 0; clean = false; }
 		GameManager.PrintData(counter, stock.ToString());
 

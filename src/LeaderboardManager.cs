@@ -29,6 +29,13 @@ public class LeaderboardManager : MonoBehaviour {
         GooglePlayConnection.instance.connect();
     }
 
+    void OnDestroy()
+    {
+        // The handlers go with the manager, so a later result does not reach a destroyed one.
+        GooglePlayConnection.ActionConnectionResultReceived -= OnConnectionResult;
+        GooglePlayManager.instance.removeEventListener("score_submited", OnScoreSubmited);
+    }
+
     /// <summary>
     /// Same outcome handling as OnConnectionResult, for the Game Center style result type.
     /// </summary>

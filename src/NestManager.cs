@@ -417,12 +417,12 @@ public class NestManager : GridObject
                         brokeState = 3;
                         InitRight();
                     }
-                    else if (touchLeft <= touchNeeded / 4 * 2 && brokeState < 2)
+                    else if (touchLeft <= touchNeeded / 4f * 2 && brokeState < 2)
                     {
                         brokeState = 2;
                         InitRight();
                     }
-                    else if (touchLeft <= touchNeeded / 4 * 3 && brokeState < 1)
+                    else if (touchLeft <= touchNeeded / 4f * 3 && brokeState < 1)
                     {
                         brokeState = 1;
                         InitRight();
@@ -448,12 +448,12 @@ public class NestManager : GridObject
                         brokeState = 3;
                         InitRight();
                     }
-                    else if (touchLeft <= touchNeeded / 4 * 2 && brokeState < 2)
+                    else if (touchLeft <= touchNeeded / 4f * 2 && brokeState < 2)
                     {
                         brokeState = 2;
                         InitRight();
                     }
-                    else if (touchLeft <= touchNeeded / 4 * 3 && brokeState < 1)
+                    else if (touchLeft <= touchNeeded / 4f * 3 && brokeState < 1)
                     {
                         brokeState = 1;
                         InitRight();

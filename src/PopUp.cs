@@ -281,9 +281,12 @@ public class PopUp : MonoBehaviour {
 
     /// <summary>
     /// Buttons are matched by the raycast selection on finger up, not by tk2dButton events.
+    /// Once the popup hides, its buttons no longer answer.
     /// </summary>
     void OnFingerUp(FingerUpEvent evt)
     {
+        if (!isUp)
+            return;
         if(evt.Selection == closeButton.gameObject)
         {
             OnPressClose(closeButton);

@@ -193,6 +193,12 @@ public class ServicesTests : GameTest
 		Do("tap PlayButton", "wait 3");
 		Assert.Equal(1000f, menu.position.y);
 		Assert.Equal(380f, manager.gameInfos.transform.position.y);
+		// A layer sent back midway and brought up again ends where it was placed.
+		manager.mainMenuParallaxers[0].Pause(1f);
+		Do("wait 0.5");
+		manager.mainMenuParallaxers[0].Play(1f);
+		Do("wait 1.5");
+		Assert.Equal(1000f, menu.position.y);
 
 		Feedback feedback = game.CreateFeedback(game.scoreFeedback);
 		feedback.Zoom();

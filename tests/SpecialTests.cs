@@ -99,6 +99,15 @@ public class SpecialTests : GameTest
 		Assert.All(hand, c => Assert.Contains(c, game.trash.Concat(game.queue)));
 		Assert.False(game.lockHand);
 		Assert.Equal(2, game.roof.objects.Count);
+
+		// A dog drawn when the deck is spent comes from the discards, shuffled back into the deck.
+		game.trash.AddRange(game.queue);
+		game.queue.Clear();
+		game.specialObjects.Clear();
+		CatBranch branch = game.branches[0];
+		branch.GenerateObject(branch.slots[0]);
+		Assert.Empty(game.trash);
+		Assert.True(((CatManager)branch.objects.Last()).isDog);
 	}
 
 	[Fact]

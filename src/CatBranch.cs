@@ -168,22 +168,20 @@ public class CatBranch : MonoBehaviour {
 			if (catGame.level >= catGame.angryAppearanceLevel)
 				sampleObjects.Add("Angry");
 			
+			// The queue is rebuilt from the trash before dequeuing, because Dequeue on an
+			// empty queue throws; dog, lover and angry draw from it too.
+			if (catGame.queue.Count == 0)
+				catGame.GenerateDeck(catGame.trash);
+			
 			// No special type is unlocked at this level yet, so a regular cat is taken from the
 			// deck instead.
 			if (sampleObjects.Count == 0) {
-				// The queue is rebuilt from the trash before dequeuing, because Dequeue on an
-				// empty queue throws.
-				if (catGame.queue.Count == 0)
-					catGame.GenerateDeck(catGame.trash);
 				newObject = catGame.queue.Dequeue();
 			}
 			
 			// The integer overload excludes the upper bound, so the pick is always a valid index
 			// when the list is not empty.
 			int rndObject = Random.Range(0, sampleObjects.Count);
-			// Dog, lover and angry draw from the queue too, so it is rebuilt from the trash first.
-			if (catGame.queue.Count == 0)
-				catGame.GenerateDeck(catGame.trash);
 			foreach (string obj in sampleObjects) {
 				if (obj == sampleObjects[rndObject]) {
 					switch (sampleObjects[rndObject]) {

@@ -717,7 +717,7 @@ public class CatGame : MonoBehaviour {
 			SaveManagerScript.SaveManager.SetData("RewardList", rewardList);
 
 			Vector3 fetePos = levelText.transform.position; fetePos.z -= 5;
-			GameObject fete = Instantiate (levelParticle, fetePos, Quaternion.identity) as GameObject; 
+			Instantiate (levelParticle, fetePos, Quaternion.identity);
 			SaveManagerScript.SaveManager.SetData("Level", level);
 			GameManager.PrintData (levelText, level.ToString());
 			GameManager.PrintData (gameManager.level.GetComponentInChildren<tk2dTextMesh> (), level.ToString());

@@ -1095,7 +1095,7 @@ public class CatManager : GridObject
     /// <returns></returns>
     IEnumerator OnDogLanding()
     {
-        GameObject fight = Instantiate(fightParticle, fightParticle.transform.position, fightParticle.transform.rotation) as GameObject;
+        Instantiate(fightParticle, fightParticle.transform.position, fightParticle.transform.rotation);
         AudioController.Play("fight");
         // Waits half a second less than the fight effect lasts before cancelling the hand.
         yield return new WaitForSeconds(fightParticle.GetComponent<ParticleSystem>().duration - 0.5f);
@@ -1178,7 +1178,7 @@ public class CatManager : GridObject
 
             Vector3 position = Vector3.Lerp(cat.transform.position, cat.lover.transform.position, 0.5f);
             position.z--;
-            GameObject particle = Instantiate(loveParticle, position, Quaternion.identity) as GameObject;
+            Instantiate(loveParticle, position, Quaternion.identity);
 
             if (gManager.firstLove)
             {
@@ -1456,7 +1456,7 @@ public class CatManager : GridObject
                     AudioController.Play("cat_angry");
                     Vector3 fxPosition = cGame.gameManager.mainAnchor.transform.position;
                     fxPosition.z = 1f;
-                    GameObject effect = Instantiate(scratchParticle, fxPosition, Quaternion.identity) as GameObject;
+                    Instantiate(scratchParticle, fxPosition, Quaternion.identity);
                     cGame.LooseAction(cGame.scratchActionsLose, GameManager.GetRandomPos(gManager.TopLeftAnchor.transform.position, gManager.BottomRightAnchor.transform.position));
                     cGame.scoreEvtManager.scratch++;
                     cGame.scoreEvtManager.ObjectEvent();

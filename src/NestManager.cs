@@ -234,7 +234,7 @@ public class NestManager : GridObject
 
         AudioController.Play("whoosh");
 
-        GameObject tParticle = Instantiate(destroyedParticle, transform.position, destroyedParticle.transform.rotation) as GameObject;
+        Instantiate(destroyedParticle, transform.position, destroyedParticle.transform.rotation);
 
         // Counted before ObjectActivated so the score event sees this nest.
         cGame.scoreEvtManager.nest++;
@@ -259,7 +259,7 @@ public class NestManager : GridObject
         AudioController.Play("explosion");
         Vector3 pos = transform.position;
         pos.z -= 50f;
-        GameObject t = Instantiate(explosionParticle, pos, Quaternion.identity) as GameObject;
+        Instantiate(explosionParticle, pos, Quaternion.identity);
         gManager.touchEnabled = true;
         cGame.LooseAction(explosionLoss, transform.position);
         cGame.ObjectActivated(this);

@@ -196,8 +196,8 @@ public class CatBranch : MonoBehaviour {
 						// flag.
 						GameObject theBomb = Instantiate(catGame.Nest, new Vector3(0, -500, 0), Quaternion.identity) as GameObject;
 						newObject = theBomb.GetComponent<NestManager>();
-						NestManager nonBomb = (NestManager)newObject;
-						nonBomb.isBomb = true;
+						NestManager bombNest = (NestManager)newObject;
+						bombNest.isBomb = true;
 						break;
 					case "Dog":
 						// Dog, lover and angry are ordinary deck cats with a trait flag set, so

@@ -59,7 +59,7 @@ public class CatInstantiator : MonoBehaviour
             }
         }
 
-        bool _save = false;
+        bool newData = false;
 
 
         // Each cat is spawned at y = -500 and placed later elsewhere.
@@ -80,14 +80,14 @@ public class CatInstantiator : MonoBehaviour
                 newCat.name = "Cat" + cSuit.ToString() + cRank.ToString();
                 if (SetCat(manager, newCat.name))
                 {
-                    _save = true;
+                    newData = true;
                     Save(manager);
                 }
             }
         }
 
         // Writes to storage once for the whole deck, and only when some cat got new data.
-        if (_save)
+        if (newData)
             SaveManager.Save();
 
         return list;
@@ -98,12 +98,12 @@ public class CatInstantiator : MonoBehaviour
         bool newData = false;
 
         // NAME
-        string _n = (string)SaveManager.GetData(name + "_name", "none");
-        if (_n != "none") {
-            cat.catName = _n;
+        string savedName = (string)SaveManager.GetData(name + "_name", "none");
+        if (savedName != "none") {
+            cat.catName = savedName;
             // A saved name is taken out of the pool before any new cat draws, so a new cat cannot
             // reuse a name already stored for another cat.
-            nameList.Remove(_n);
+            nameList.Remove(savedName);
         }
         // If the previous step failed
         else
@@ -114,10 +114,10 @@ public class CatInstantiator : MonoBehaviour
 
 
         //EYES
-        int _e = (int)SaveManager.GetData(name + "_eyes", 0);
-        if (_e != 0)
+        int savedEyes = (int)SaveManager.GetData(name + "_eyes", 0);
+        if (savedEyes != 0)
         {
-            cat.catEyes = _e;
+            cat.catEyes = savedEyes;
         }
         // If the previous step failed
         else
@@ -129,10 +129,10 @@ public class CatInstantiator : MonoBehaviour
         }
 
         // MOUTH
-        int _m = (int)SaveManager.GetData(name + "_mouth", 0);
-        if (_m != 0)
+        int savedMouth = (int)SaveManager.GetData(name + "_mouth", 0);
+        if (savedMouth != 0)
         {
-            cat.catMouth = _m;
+            cat.catMouth = savedMouth;
         }
         // If the previous step failed
         else
@@ -180,10 +180,10 @@ public class CatInstantiator : MonoBehaviour
         // Random.Range with int bounds excludes the upper bound, so index is in 0..Count-1; an
         // empty pool gives index 0 and the next line throws.
         int index = UnityEngine.Random.Range(0, nameList.Count);
-        string _s = nameList[index];
+        string drawnName = nameList[index];
         // Removing the drawn name keeps it from being handed to a later cat in this load, so new
         // cats get distinct names while unused ones remain.
-        nameList.Remove(_s);
-        return _s;
+        nameList.Remove(drawnName);
+        return drawnName;
     }
 }

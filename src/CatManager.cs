@@ -1126,49 +1126,49 @@ public class CatManager : GridObject
         //Check every cat for a potential match
         //If not enough distance with cat, remove it
 
-        List<GridObject> arovundObjs = cGame.GetVicinity(false, this);
-        for (int i = 0; i < arovundObjs.Count; i++)
+        List<GridObject> aroundObjs = cGame.GetVicinity(false, this);
+        for (int i = 0; i < aroundObjs.Count; i++)
         {
-            if (arovundObjs[i].type != GridObjectType.Cat)
+            if (aroundObjs[i].type != GridObjectType.Cat)
             {
                 // The post-decrement removes the current item and steps i back so the element
                 // shifted into its place is not skipped.
-                arovundObjs.Remove(arovundObjs[i--]);
+                aroundObjs.Remove(aroundObjs[i--]);
             }
         }
 
         //Check moods
-        for (int i = 0; i < arovundObjs.Count; i++)
+        for (int i = 0; i < aroundObjs.Count; i++)
         {
-            CatManager target = (CatManager)arovundObjs[i];
+            CatManager target = (CatManager)aroundObjs[i];
             if (target.lover != null || !target.canFallInLove || target.currentState == CatState.Sleeping || target.isAngry)
             {
-                arovundObjs.Remove(target);
+                aroundObjs.Remove(target);
                 i--;
             }
         }
 
         //Select last cat if chance success
-        for (int i = 0; i < arovundObjs.Count; i++)
+        for (int i = 0; i < aroundObjs.Count; i++)
         {
-            CatManager cat = (CatManager)arovundObjs[i];
+            CatManager cat = (CatManager)aroundObjs[i];
             int random = UnityEngine.Random.Range(0, 10);
             // A candidate stays only if affection >= a draw in 0..9; affection 0 passes one time
             // in ten, affection 9 or more always passes.
             if (cat.affection < random)
             {
-                arovundObjs.Remove(cat);
+                aroundObjs.Remove(cat);
                 i--;
             }
         }
 
         //Make cats in love
-        if (arovundObjs.Count > 0)
+        if (aroundObjs.Count > 0)
         {
             // Random.Range with ints excludes the upper bound, so index runs 1..Count and index
             // - 1 picks any candidate.
-            int index = UnityEngine.Random.Range(1, arovundObjs.Count + 1);
-            CatManager cat = (CatManager)arovundObjs[index - 1];
+            int index = UnityEngine.Random.Range(1, aroundObjs.Count + 1);
+            CatManager cat = (CatManager)aroundObjs[index - 1];
             lover = cat;
 
             InitFace();

@@ -1007,20 +1007,20 @@ public class GameManager : MonoBehaviour
 		}
 		// Every button gets the "_patte" part until the second button is reached. From then on the
 		// part is dropped, so the second and any later buttons use the plain name.
-		string var = "_patte"; 
-		string var2 = val==true?string.Empty:"_off"; 
+		string pawPart = "_patte"; 
+		string offPart = val==true?string.Empty:"_off"; 
 		
 		foreach(tk2dButton button in soundButtons)
 		{
 			if(button == soundButtons[1])
-				var = string.Empty;
+				pawPart = string.Empty;
 			// The pressed button keeps its current sprite, and only its up, down and pressed
 			// states are updated.
 			if(source == null || button != source)
-				button.GetComponent<tk2dSprite>().SetSprite("Son" + var + var2); 
-			button.buttonDownSprite = "Son" + var + var2 +"_active"; 
-			button.buttonUpSprite = "Son" + var + var2; 
-			button.buttonPressedSprite = "Son" + var + var2 +"_active"; 
+				button.GetComponent<tk2dSprite>().SetSprite("Son" + pawPart + offPart); 
+			button.buttonDownSprite = "Son" + pawPart + offPart +"_active"; 
+			button.buttonUpSprite = "Son" + pawPart + offPart; 
+			button.buttonPressedSprite = "Son" + pawPart + offPart +"_active"; 
 			button.UpdateSpriteIds();
 		}
 	}
@@ -1050,19 +1050,19 @@ public class GameManager : MonoBehaviour
 		{
 			AudioController.GetCategory("Music").Volume = 0f;	
 		}
-		string v = "_patte"; 
-		string v2 = val == true ? string.Empty : "_off"; 
+		string pawPart = "_patte"; 
+		string offPart = val == true ? string.Empty : "_off"; 
 		
 		foreach(tk2dButton button in musicButtons)
 		{
 			if(button == musicButtons[1])
-				v = string.Empty;
+				pawPart = string.Empty;
 			
 			if(source == null || button != source)
-				button.GetComponent<tk2dSprite>().SetSprite("Music" + v + v2); 
-			button.buttonDownSprite = "Music" + v + v2 +"_active"; 
-			button.buttonUpSprite = "Music" + v + v2; 
-			button.buttonPressedSprite = "Music" + v + v2 +"_active";
+				button.GetComponent<tk2dSprite>().SetSprite("Music" + pawPart + offPart); 
+			button.buttonDownSprite = "Music" + pawPart + offPart +"_active"; 
+			button.buttonUpSprite = "Music" + pawPart + offPart; 
+			button.buttonPressedSprite = "Music" + pawPart + offPart +"_active";
 			button.UpdateSpriteIds();
 		}
 		// Toggling music during a game also starts or stops the in-game track directly.
@@ -1650,7 +1650,7 @@ public class GameManager : MonoBehaviour
 	
 	public string GetText(string lineID)
 	{
-		string errorText = "Error";
+		string lineText = "Error";
 		List<object> text = new List<object>();
 		SystemLanguage lang =	Application.systemLanguage;
 		// French uses the "FR" table, and every other system language uses "EN".
@@ -1669,10 +1669,10 @@ public class GameManager : MonoBehaviour
 			
 			if(entry.ContainsKey(lineID))
 			{
-				errorText = (string)entry[lineID];
+				lineText = (string)entry[lineID];
 			}	
 		}
-		return errorText;
+		return lineText;
 	}
 	
 	public void ShowBackground(bool value)

@@ -80,8 +80,8 @@ public class LeaderboardManager : MonoBehaviour {
     {
         // The cast yields null if the event carries another payload, and the isFailure read would
         // then throw.
-        GooglePlayResult _result = e.data as GooglePlayResult;
-        if (_result.isFailure)
+        GooglePlayResult result = e.data as GooglePlayResult;
+        if (result.isFailure)
         {
             System.Console.WriteLine("Score submission failed");
         }

@@ -395,10 +395,10 @@ public class NestManager : GridObject
     {
         if (nextState != NestState.None)
         {
-            NestState t = nextState;
-            ChangeState(t);
+            NestState state = nextState;
+            ChangeState(state);
 
-            if (t == nextState)
+            if (state == nextState)
             {
                 nextState = NestState.None;
             }

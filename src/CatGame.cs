@@ -1345,19 +1345,19 @@ public class CatGame : MonoBehaviour {
 	{
 		switch (highRank)
 		{
-		case 2: return gameManager.GetText("Card2").ToString();
-		case 3: return gameManager.GetText("Card3").ToString();
-		case 4: return gameManager.GetText("Card4").ToString();
-		case 5: return gameManager.GetText("Card5").ToString();
-		case 6: return gameManager.GetText("Card6").ToString();
-		case 7: return gameManager.GetText("Card7").ToString();
-		case 8: return gameManager.GetText("Card8").ToString();
-		case 9: return gameManager.GetText("Card9").ToString();
-		case 10: return gameManager.GetText("Card10").ToString();
-		case 11: return gameManager.GetText("CardJ").ToString();
-		case 12: return gameManager.GetText("CardQ").ToString();
-		case 13: return gameManager.GetText("CardK").ToString();
-		case 14: return gameManager.GetText("CardA").ToString();
+		case 2: return gameManager.GetText("Card2");
+		case 3: return gameManager.GetText("Card3");
+		case 4: return gameManager.GetText("Card4");
+		case 5: return gameManager.GetText("Card5");
+		case 6: return gameManager.GetText("Card6");
+		case 7: return gameManager.GetText("Card7");
+		case 8: return gameManager.GetText("Card8");
+		case 9: return gameManager.GetText("Card9");
+		case 10: return gameManager.GetText("Card10");
+		case 11: return gameManager.GetText("CardJ");
+		case 12: return gameManager.GetText("CardQ");
+		case 13: return gameManager.GetText("CardK");
+		case 14: return gameManager.GetText("CardA");
 		default: return "Invalid Value : " + highRank;
 		}
 	}

@@ -192,7 +192,7 @@ public class GameManager : MonoBehaviour
 		{
 			if(GUI.Button(new Rect(0, Screen.height / 15, Screen.width/6, Screen.height / 15), "Debug"))
 			{
-				debug = debug == false ? true : false;
+				debug = !debug;
 			}
 		}
 		if(debug)
@@ -494,7 +494,7 @@ public class GameManager : MonoBehaviour
 			}
 			// The float division is whole only when the games played are an exact multiple of
 			// gamesBeforeRating.
-			float div = (float)catGame.totalGamePlayed / (float)gamesBeforeRating;
+			float div = (float)catGame.totalGamePlayed / gamesBeforeRating;
 			// The pop-up shows only while rating reminders are on, the threshold is reached and
 			// the count divides evenly. For example, with 5: it shows at 5 games, the threshold
 			// moves to 15, and the next showing is at 15.
@@ -920,7 +920,7 @@ public class GameManager : MonoBehaviour
 		if(cMode != ColorMod.Lock)
 		{
 			cMode = cMode + 1;
-			if((int)cMode > 2)
+			if(cMode > ColorMod.Bleu)
 			{
 				cMode = ColorMod.Normal;
 			}
@@ -934,7 +934,7 @@ public class GameManager : MonoBehaviour
 	{
 		// Each mode sets the button sprites and the suffix that the cats add to their sprite
 		// names. Lock clears the suffix and turns the button off.
-		if((int)cMode == 0)
+		if(cMode == ColorMod.Normal)
 		{
 			colorButton.GetComponent<tk2dSprite>().SetSprite("Couleur1");
 			colorButton.buttonDownSprite = "Couleur_active_1";
@@ -990,14 +990,14 @@ public class GameManager : MonoBehaviour
 			SetSound(false, source);
 		}
 		// This flips the flag after SetSound has been given the new value, then saves it.
-		soundIsActive = soundIsActive == false ? true : false;
+		soundIsActive = !soundIsActive;
 		SaveManagerScript.SaveManager.SetData("Sound", soundIsActive);
 		SaveManagerScript.SaveManager.Save();
 	}
 	
 	void SetSound(bool val, tk2dButton source = null)
 	{
-		if(val == true)
+		if(val)
 		{
 			AudioController.GetCategory("SFX").Volume = soundVolume;
 		}
@@ -1008,7 +1008,7 @@ public class GameManager : MonoBehaviour
 		// Every button gets the "_patte" part until the second button is reached. From then on the
 		// part is dropped, so the second and any later buttons use the plain name.
 		string pawPart = "_patte"; 
-		string offPart = val==true?string.Empty:"_off"; 
+		string offPart = val?string.Empty:"_off"; 
 		
 		foreach(tk2dButton button in soundButtons)
 		{
@@ -1035,14 +1035,14 @@ public class GameManager : MonoBehaviour
 		{
 			SetMusic(false, source);
 		}
-		musicIsActive = musicIsActive == false ? true : false;
+		musicIsActive = !musicIsActive;
 		SaveManagerScript.SaveManager.SetData("Music", musicIsActive);
 		SaveManagerScript.SaveManager.Save();
 	}
 	
 	void SetMusic(bool val, tk2dButton source = null)
 	{
-		if(val == true)
+		if(val)
 		{
 			AudioController.GetCategory("Music").Volume = musicVolume;
 		}
@@ -1051,7 +1051,7 @@ public class GameManager : MonoBehaviour
 			AudioController.GetCategory("Music").Volume = 0f;	
 		}
 		string pawPart = "_patte"; 
-		string offPart = val == true ? string.Empty : "_off"; 
+		string offPart = val ? string.Empty : "_off"; 
 		
 		foreach(tk2dButton button in musicButtons)
 		{
@@ -1468,9 +1468,7 @@ public class GameManager : MonoBehaviour
 	{
 		if (FB.IsLoggedIn)
 		{			
-			string link = appLink;
-			
-			FB.Feed (string.Empty, link, GetText("FBFeedRqstName"),
+			FB.Feed (string.Empty, appLink, GetText("FBFeedRqstName"),
 			         GetText("FBFeedRqstDesc"), GetText("ScoreMsgStart") + " " + catGame.score + GetText("PointsExt") + " "
 			         + GetText("ScoreMsgEnd"), imgLink, string.Empty, string.Empty, 
 			         string.Empty, string.Empty, null, null);
@@ -1651,7 +1649,7 @@ public class GameManager : MonoBehaviour
 	public string GetText(string lineID)
 	{
 		string lineText = "Error";
-		List<object> text = new List<object>();
+		List<object> text;
 		SystemLanguage lang =	Application.systemLanguage;
 		// French uses the "FR" table, and every other system language uses "EN".
 		switch(lang)

@@ -68,7 +68,6 @@ public class NestManager : GridObject
         else
         {
             GameManager.PrintData(countdown, explosionCooldown.ToString());
-            GameManager.PrintData(countdown, explosionCooldown.ToString());
         }
 
         // Range(0, 100) gives 0..99: 0..75 is none (76%), 76..85 score (10%), 86..95 actions

@@ -337,11 +337,9 @@ public class CatBranch : MonoBehaviour {
 	public void Clean() {
 		// Every object is taken from the front and reset, the five of a hand help row included.
 		while (objects.Count > 0) {
-			if (objects.Count > 0) {
-				GridObject go = objects[0];
-				objects.Remove(go);
-				go.Reset();
-			}
+			GridObject go = objects[0];
+			objects.Remove(go);
+			go.Reset();
 		}
 		
 		availableSlots = new bool[4] { true, true, true ,true };
